@@ -38,7 +38,7 @@ public class CameraController : MonoBehaviour
 
     private void OnCarSpawn(Car c)
     {
-        m_currentTarget = c.transform;
+        m_currentTarget = c.Rigidbody.transform;
     }
 
     public void FixedUpdate()

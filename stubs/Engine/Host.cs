@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         /// <summary>Runs one frame of dt seconds; a finger that began last frame is now moved or
         /// stationary.</summary>
-        public static void Frame(float dt = 1f / 60f)
+        public static void Frame(double dt = 1.0 / 60)
         {
             Scene.Frame(dt);
             for (int i = 0; i < Input.Touches.Count; i++)

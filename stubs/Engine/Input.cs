@@ -12,15 +12,17 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
-        public static float time { get; internal set; }
-        public static float fixedTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
+        internal static double s_time, s_fixedTime, s_unscaledTime, s_realtime;
+        public static float time => (float)s_time;
+        public static float fixedTime => (float)s_fixedTime;
+        public static float unscaledTime => (float)s_unscaledTime;
+        public static float realtimeSinceStartup => (float)s_realtime;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = fixedTime = unscaledTime = realtimeSinceStartup = 0;
+            deltaTime = unscaledDeltaTime = 0;
+            s_time = s_fixedTime = s_unscaledTime = s_realtime = 0;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;

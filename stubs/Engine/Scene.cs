@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static readonly List<Invocation> Invocations = new List<Invocation>();
         internal static event Action AfterLateUpdate;
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
-        private static float s_fixedAccumulator;
+        private static double s_fixedAccumulator;
 
         internal class Invocation
         {
@@ -121,7 +121,7 @@ namespace UnityEngine
             => Invocations.Add(new Invocation { Target = target, Method = method, Due = Time.time + time, Repeat = repeat });
 
         /// <summary>Runs one frame of dt seconds of unscaled time.</summary>
-        internal static void Frame(float dt)
+        internal static void Frame(double dt)
         {
             foreach (var c in Components.ToArray())
                 if (c is MonoBehaviour mb && mb.m_live && !mb.m_started && !mb.m_destroyed)
@@ -131,20 +131,20 @@ namespace UnityEngine
                 }
 
             s_fixedAccumulator += dt * Time.timeScale;
-            while (Time.timeScale > 0 && s_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
+            while (Time.timeScale > 0 && s_fixedAccumulator >= Time.fixedDeltaTime - 1e-9)
             {
                 s_fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
-                Time.fixedTime += Time.fixedDeltaTime;
+                Time.s_fixedTime += Time.fixedDeltaTime;
             }
 
-            Time.unscaledDeltaTime = dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.time += Time.deltaTime;
-            Time.unscaledTime += dt;
-            Time.realtimeSinceStartup += dt;
+            Time.unscaledDeltaTime = (float)dt;
+            Time.deltaTime = (float)dt * Time.timeScale;
+            Time.s_time += (double)dt * Time.timeScale;
+            Time.s_unscaledTime += dt;
+            Time.s_realtime += dt;
             Broadcast("Update");
             Broadcast("LateUpdate");
             foreach (var inv in Invocations.ToArray())
