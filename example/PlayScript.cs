@@ -55,16 +55,19 @@ public class PlayScript
                 if (road == null || head == null) Console.WriteLine("hit: no road or no driver");
                 else Physics2D.HostCollide(head, road, new Vector2(0, 20));
                 break;
+            // A tap is handled within a frame, so what it destroys is gone before the next one.
             case "click":
                 var button = Find<Button>(words[1]);
                 if (button == null) Console.WriteLine($"click {words[1]}: hidden");
                 else if (!button.interactable) Console.WriteLine($"click {words[1]}: off");
                 else button.onClick.Invoke();
+                EngineHost.FlushDestroy();
                 break;
             case "slide":
                 var slider = Find<Slider>(words[1]);
                 if (slider == null) Console.WriteLine($"slide {words[1]}: hidden");
                 else slider.value = F(2);
+                EngineHost.FlushDestroy();
                 break;
             case "show":
                 Show();

@@ -75,6 +75,9 @@ public class CarSpawner : MonoBehaviourSingleton<CarSpawner>
         {
             Destroy(m_currentCar.gameObject);
             m_currentCar = null;
+
+            if (OnCarDestroy != null)
+                OnCarDestroy();
         }
     }
 }

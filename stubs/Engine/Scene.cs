@@ -152,7 +152,7 @@ namespace UnityEngine
                 if (inv.Due > Time.time + 1e-5f) continue;
                 if (inv.Repeat > 0) inv.Due += inv.Repeat; else Invocations.Remove(inv);
                 if (!inv.Target) { Invocations.Remove(inv); continue; }
-                if (inv.Target.m_gameObject.activeInHierarchy) Send(inv.Target, inv.Method);
+                Send(inv.Target, inv.Method);
             }
             AfterLateUpdate?.Invoke();
             Renderer.UpdateVisibility();
