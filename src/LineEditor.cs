@@ -51,6 +51,7 @@ public class LineEditor : MonoBehaviour
 
         Vector2 mousePosition = new Vector2();
         Vector3 pos = Input.mousePosition;
+        pos.z = -Camera.main.transform.position.z;
         mousePosition = Camera.main.ScreenToWorldPoint(pos);
 
         //Instantiate ParticleSystems

@@ -69,7 +69,9 @@ public class WeatherController : MonoBehaviour
         }
         else
         {
-            t = (DayTime - m_prevScheme.DayTime) / (24f + m_nextScheme.DayTime - m_prevScheme.DayTime);
+            // Past midnight the previous scheme's hour is still yesterday's.
+            float sincePrev = DayTime >= m_prevScheme.DayTime ? DayTime - m_prevScheme.DayTime : DayTime + 24f - m_prevScheme.DayTime;
+            t = sincePrev / (24f + m_nextScheme.DayTime - m_prevScheme.DayTime);
         }
         m_currentScheme.LerpBetween(m_prevScheme, m_nextScheme, t);
         
