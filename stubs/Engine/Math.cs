@@ -227,8 +227,9 @@ namespace UnityEngine
         /// <summary>A whole number from min up to max, max left out.</summary>
         public static int Range(int min, int max) => max <= min ? min : s_random.Next(min, max);
         /// <summary>A number from min to max, both in.</summary>
-        public static float Range(float min, float max) => min + (float)(s_random.NextDouble() * (max - min));
-        public static float value => (float)s_random.NextDouble();
+        public static float Range(float min, float max) => min + value * (max - min);
+        /// <summary>A number from 0 to 1, both in.</summary>
+        public static float value => s_random.Next(0, (1 << 24) + 1) / (float)(1 << 24);
     }
 
     public struct Keyframe

@@ -99,7 +99,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError($"{e.InnerException.GetType().Name} in {mb.GetType().Name}.{name}: {e.InnerException.Message}\n{e.InnerException.StackTrace}");
+                Debug.LogError($"{e.InnerException.GetType().Name} in {mb.GetType().Name}.{name}: {e.InnerException.Message}");
             }
         }
 
