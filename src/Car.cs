@@ -228,6 +228,10 @@ public class Car : MonoBehaviour
         {
             if (MonoBehaviourSingleton<GameController>.Instance.GameEnded == false)
             {
+                if (MonoBehaviourSingleton<ScreenshotToShare>.Instance.IsScreenshotExist() == false)
+                {
+                    MonoBehaviourSingleton<ScreenshotToShare>.Instance.Capture();
+                }
                 CarLose?.Invoke(LoseReason.FlewOff);
             }
 

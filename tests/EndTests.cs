@@ -61,6 +61,7 @@ public class EndTests
         Ride(play, 0, 2);
         Assert.DoesNotContain("EndReasonText", play.Run("drive 0 -30", "frames 30", "show"));
         Assert.Contains("EndReasonText: FLEW OFF\n", play.Run("frames 30", "show"));
+        Assert.NotNull(MonoBehaviourSingleton<ScreenshotToShare>.Instance.Screenshot);
 
         play.Run("click OpenResults", "click CloseResults", "frames 2");
         Ride(play, 10, 10);
