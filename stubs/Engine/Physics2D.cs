@@ -67,18 +67,17 @@ namespace UnityEngine
 
         internal virtual float WorldRadius => 0f;
 
-        public Bounds bounds
+        public Bounds bounds => BoundsOf(WorldPoints(), WorldRadius);
+
+        /// <summary>The box around the outline's points grown by the radius.</summary>
+        internal Bounds BoundsOf(Vector2[] pts, float r)
         {
-            get
-            {
-                var pts = WorldPoints();
-                if (pts.Length == 0) return new Bounds(transform.position, Vector3.zero);
-                float r = WorldRadius, z = transform.position.z;
-                var b = new Bounds(new Vector3(pts[0].x, pts[0].y, z), Vector3.zero);
-                foreach (var p in pts) b.Encapsulate(new Vector3(p.x, p.y, z));
-                b.SetMinMax(b.min - new Vector3(r, r, 0), b.max + new Vector3(r, r, 0));
-                return b;
-            }
+            if (pts.Length == 0) return new Bounds(transform.position, Vector3.zero);
+            float z = transform.position.z;
+            var b = new Bounds(new Vector3(pts[0].x, pts[0].y, z), Vector3.zero);
+            foreach (var p in pts) b.Encapsulate(new Vector3(p.x, p.y, z));
+            b.SetMinMax(b.min - new Vector3(r, r, 0), b.max + new Vector3(r, r, 0));
+            return b;
         }
     }
 
@@ -232,7 +231,7 @@ namespace UnityEngine
                 Body = c.attachedRigidbody;
                 Points = c.WorldPoints();
                 Radius = c.WorldRadius;
-                Bounds = c.bounds;
+                Bounds = c.BoundsOf(Points, Radius);
             }
 
             public bool IsCircle => Collider is CircleCollider2D;
