@@ -23,7 +23,8 @@ namespace UnityEngine
         public float aspect => (float)Screen.width / Screen.height;
         public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
 
-        private float HalfHeight(float depth) => depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        /// <summary>Half the view's height at a depth in front of the camera.</summary>
+        internal float HalfHeight(float depth) => depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 WorldToScreenPoint(Vector3 p)
         {

@@ -30,7 +30,7 @@ namespace Cinemachine
             var camera = Camera.main;
             if (camera == null || !Follow) return;
             float d = m_transposer.m_CameraDistance;
-            float halfHeight = d * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad), halfWidth = halfHeight * camera.aspect;
+            float halfHeight = camera.HalfHeight(d), halfWidth = halfHeight * camera.aspect;
             var target = Follow.position;
             var position = new Vector3(target.x - (m_transposer.m_ScreenX * 2 - 1) * halfWidth,
                 target.y - (m_transposer.m_ScreenY * 2 - 1) * halfHeight, target.z - d);
