@@ -15,8 +15,7 @@ public class EndTests
     public void ABrokenVehicleEndsTheRideWithItsResults()
     {
         if (Isolated.Rerun(this)) return;
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, new[] { "DIST_BEST\t5", "BEST_SCORE\t500" });
+        var prefs = Play.Prefs("DIST_BEST\t5", "BEST_SCORE\t500");
         var play = new Play(prefs);
         Ride(play, 10, 120);
         var shown = play.Run("break", "frames 5", "show");
@@ -137,8 +136,7 @@ public class EndTests
 
     internal void Resets(int games, bool ad)
     {
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, new[] { "GAMES_TOTAL\t" + games });
+        var prefs = Play.Prefs("GAMES_TOTAL\t" + games);
         var play = new Play(prefs);
         play.Run("frames 1");
         for (int i = 0; i < 4; i++) play.Scene.Game.ResetGame();

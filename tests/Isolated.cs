@@ -84,6 +84,14 @@ public class Play
 
     public string Printed => m_output.ToString();
 
+    /// <summary>A new prefs file holding the given "key\tvalue" lines.</summary>
+    public static string Prefs(params string[] lines)
+    {
+        var prefs = Path.GetTempFileName();
+        File.WriteAllLines(prefs, lines);
+        return prefs;
+    }
+
     public Car Car => Scene.Spawner.CurrentCar;
 
     /// <summary>A stroke from the vehicle forward: one touch, then drags of 60 px.</summary>

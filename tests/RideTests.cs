@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,8 +7,7 @@ public class RideTests
     public void TheHudFollowsTheRide()
     {
         if (Isolated.Rerun(this)) return;
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, new[] { "DIST_BEST\t60" });
+        var prefs = Play.Prefs("DIST_BEST\t60");
         var play = new Play(prefs);
         Assert.DoesNotContain("BestDistance:", play.Run("frames 5", "show"));
         Assert.False(play.Scene.Cup.Cup.activeSelf);
@@ -37,8 +35,7 @@ public class RideTests
     public void TheFuelGaugeTurnsRedAtHalfAndTheRecordNeedsFiftyMetres()
     {
         if (Isolated.Rerun(this)) return;
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, new[] { "DIST_BEST\t49" });
+        var prefs = Play.Prefs("DIST_BEST\t49");
         var play = new Play(prefs);
         play.Run(play.Stroke(4));
         var shown = play.Run("frames 5", "show");

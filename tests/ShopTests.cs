@@ -1,22 +1,14 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class ShopTests
 {
-    private static string Prefs(params string[] lines)
-    {
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, lines);
-        return prefs;
-    }
-
     [Fact]
     public void VehiclesAreChosenAndALockedOneIsBoughtForGood()
     {
         if (Isolated.Inside) return;
-        var prefs = Prefs("COINS\t250");
+        var prefs = Play.Prefs("COINS\t250");
         Isolated.Run(GetType(), nameof(ChooseAndBuy), prefs);
         Isolated.Run(GetType(), nameof(StartAgain), prefs);
     }
@@ -54,7 +46,7 @@ public class ShopTests
     public void AnUpgradeTakesItsPriceRaisesTheLevelAndSetsTheCar()
     {
         if (Isolated.Rerun(this)) return;
-        var play = new Play(Prefs("COINS\t100", "Moped_tire\t20"));
+        var play = new Play(Play.Prefs("COINS\t100", "Moped_tire\t20"));
         var shown = play.Run("frames 2", "click EngineUpgrade", "click SuspensionUpgrade", "frames 1", "show");
         Assert.Contains("EngineLevel: LEVEL 2 / 20\n", shown);
         Assert.Contains("EnginePrice: 44\n", shown);
@@ -79,7 +71,7 @@ public class ShopTests
     public void AFreeUpgradeIsPaidByTheRewardVideoOrByCoins()
     {
         if (Isolated.Rerun(this)) return;
-        var play = new Play(Prefs("COINS\t200"));
+        var play = new Play(Play.Prefs("COINS\t200"));
         play.Run("frames 2");
         foreach (var (choice, coinsTaken, levelsGained) in new[] { ("UpgradeWithAd", false, 1), ("UpgradeWithPay", true, 1), ("CloseChoice", false, 0) })
         {

@@ -8,8 +8,7 @@ public class StartTests
     public void StartLoadsProgressAndSpawnsTheSelectedVehicleWithItsMenu()
     {
         if (Isolated.Rerun(this)) return;
-        var prefs = Path.GetTempFileName();
-        File.WriteAllLines(prefs, new[] { "COINS\t42", "DIST_TOTAL\t77", "Moped_engine\t3" });
+        var prefs = Play.Prefs("COINS\t42", "DIST_TOTAL\t77", "Moped_engine\t3");
         var play = new Play(prefs);
         var shown = play.Run("frames 2", "show");
 
