@@ -156,15 +156,11 @@ namespace UnityEngine
                 var mesh = GetComponent<MeshFilter>()?.sharedMesh;
                 if (mesh == null || mesh.vertexCount == 0) return new Bounds(transform.position, Vector3.zero);
                 var local = mesh.bounds;
-                Bounds? world = null;
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z);
-                    var p = transform.TransformPoint(corner);
-                    if (world == null) world = new Bounds(p, Vector3.zero);
-                    else { var w = world.Value; w.Encapsulate(p); world = w; }
-                }
-                return world.Value;
+                var world = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+                for (int i = 1; i < 8; i++)
+                    world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? local.min.x : local.max.x,
+                        (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
+                return world;
             }
         }
 
