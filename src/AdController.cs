@@ -37,7 +37,11 @@ public class AdController
 
     public static void Init()
     {
+#if UNITY_IOS
+        MobileAds.Initialize(IOSAppID);
+#else
         MobileAds.Initialize(AndroidAppID);
+#endif
        
         CreateRewardVideoAD();
         LoadRewardVideo();
@@ -65,7 +69,11 @@ public class AdController
         if (m_interstitial != null)
             m_interstitial.Destroy();
 
+#if UNITY_IOS
+      string adUnitId = InterstitialIOS;
+#else
       string adUnitId = InterstitialAndroid;
+#endif
 
       Debug.Log("Start load interstitial video ad");
       m_interstitial = new InterstitialAd(adUnitId);
@@ -172,7 +180,11 @@ public class AdController
     public static void LoadRewardVideo()
     {
 
+#if UNITY_IOS
+        string adUnitId = rewardVideoIOS;
+#else
         string adUnitId = rewardVideoAndroid;
+#endif
 
         Debug.Log("Start load reward video ad");
         RewardVideo.LoadAd(m_rewardVideoAdRequest, adUnitId);

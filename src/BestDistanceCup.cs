@@ -42,6 +42,11 @@ public class BestDistanceCup : MonoBehaviour
         newRecord = false;
     }
 
+    private void OnDestroy()
+    {
+        GameController.OnGameStartedValueChanged -= OnGameStartedValueChanged;
+    }
+
     
 
     public void Update()

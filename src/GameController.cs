@@ -33,8 +33,8 @@ public class GameController : MonoBehaviourSingleton<GameController>
             if(m_paused != value)
             {
                 Time.timeScale = value == true ? 0 : 1;
-                PausedStateChanged?.Invoke();
                 m_paused = value;
+                PausedStateChanged?.Invoke();
             }
         }
     }

@@ -107,7 +107,7 @@ public class LevelGenerator : MonoBehaviour
             var height = bgSpawnerSettings.WorldHeight - pattern.Bounds.extents.y * 2;
             if (height > 0)
             {
-                posY = (pattern.transform.position.y - Random.Range(height / -2, height / 2));
+                posY = (transform.TransformPoint(levelPatternPrefab.transform.localPosition).y - Random.Range(height / -2, height / 2));
             }
         }
         

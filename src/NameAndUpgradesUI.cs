@@ -58,6 +58,7 @@ public class NameAndUpgradesUI : MonoBehaviour
     private void OnDisable()
     {
         GameController.OnCoinsAmountChanged -= OnCoinsAmountChanged;
+        CarSpawner.OnCarSpawn -= OnCarSpawn;
     }
 
     private void OnCoinsAmountChanged(int dif)

@@ -45,7 +45,6 @@ public class ObjectMover : MonoBehaviour {
         if (Rotate != 0)
         {
             transform.Rotate(0, 0, Rotate * Time.deltaTime);
-            transform.Rotate(new Vector3(0, 0, Rotate));
         }
         
 
@@ -78,7 +77,7 @@ public class ObjectMover : MonoBehaviour {
     private void OnDrawGizmos()
     {
         Gizmos.color = Color.yellow;
-        Gizmos.DrawLine(new Vector3(transform.localPosition.x - xMin, 0), new Vector3(transform.localPosition.x + xMax, 0));
+        Gizmos.DrawLine(new Vector3(transform.localPosition.x + xMin, 0), new Vector3(transform.localPosition.x + xMax, 0));
     }
 
 }

@@ -40,12 +40,19 @@ public class UpgradeButton : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        GameController.OnCoinsAmountChanged -= OnCoinsAmountChanged;
+        GameController.OnGameReset -= OnGameReset;
+        CarSpawner.OnCarSpawn -= OnCarSpawn;
+        Car.OnUnlock -= CarUnclocked;
+    }
     
     private void OnGameReset()
     {
         if (AdController.RewardVideo.IsLoaded() && m_allowFree == UpgradeType.None)
         {
-            int value = Random.Range(0, 2);
+            int value = Random.Range(0, 3);
             if (value == (int)this.Type)
             {
                 AllowFree();

@@ -16,7 +16,7 @@ public class VehicleSelectMenu : MonoBehaviour
         NextButton.onClick.AddListener(NextButtonClick);
 
         string lastSelected = ObscuredPrefs.GetString("SelectedVehicle", "Moped");
-        Car c = CarSpawner.Instance.AllVehicles.Find(x => x.CarName == lastSelected);
+        Car c = CarSpawner.Instance.AllVehicles.Find(x => x.CarName == lastSelected) ?? CarSpawner.Instance.AllVehicles[0];
         
         SelectVehicle(c);
     }

@@ -151,8 +151,11 @@ public class EndTests
         if (Isolated.Rerun(this)) return;
         var play = new Play();
         Ride(play, 10, 10);
+        bool pausedWhenTold = false;
+        GameController.PausedStateChanged += () => pausedWhenTold = play.Scene.Game.Paused;
         play.Run("click Pause");
         Assert.Equal(0, Time.timeScale);
+        Assert.True(pausedWhenTold);
         var x = play.Car.Rigidbody.transform.position.x;
         var fuel = play.Car.FuelAmount;
         play.Run("frames 60");

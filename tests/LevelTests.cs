@@ -41,6 +41,14 @@ public class LevelTests
         Assert.Contains(placed, p => p.pattern.name == "HillMiddle");
         Assert.Contains(placed, p => p.pattern.RandomYPosition && p.at.y != 0);
         Assert.True(placed.Count > placed.Select(p => p.pattern).Distinct().Count());
+
+        // Reused again and again, a pattern at a random height stays inside the world.
+        for (int round = 0; round < 30; round++)
+        {
+            play.Scene.Game.ResetGame();
+            for (int i = 0; i < 7; i++) play.Scene.Level.CreateNextPattern();
+            Assert.All(play.Scene.Level.GetComponentsInChildren<LevelPattern>().Where(p => p.RandomYPosition), p => Assert.InRange(p.transform.position.y, -14.5f, 14.5f));
+        }
     }
 
     [Fact]
@@ -59,6 +67,11 @@ public class LevelTests
         for (int i = 0; i < 300; i++) { play.Run("frames 1"); heights.Add(mover.transform.localPosition.y); }
         Assert.InRange(heights.Min(), 4 - 2 - 0.1f, 4 - 2 + 0.1f);
         Assert.InRange(heights.Max(), 4 + 2 - 0.1f, 4 + 2 + 0.1f);
+        mover.Rotate = 90;
+        var turned = mover.transform.eulerAngles.z;
+        play.Run("frames 1");
+        Assert.Equal(1.5f, ((mover.transform.eulerAngles.z - turned) % 360 + 360) % 360, 2);
+        mover.Rotate = 0;
 
         var before = spinner.transform.rotation;
         play.Run("frames 1");

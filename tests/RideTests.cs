@@ -29,6 +29,11 @@ public class RideTests
         Assert.False(cup.GetBool("Drop"));
         play.Run("frames 20");
         Assert.True(cup.GetBool("Drop"));
+
+        var destroyed = play.Scene.Cup;
+        Object.Destroy(destroyed.gameObject);
+        play.Run("frames 1");
+        Assert.DoesNotContain(GameController.OnGameStartedValueChanged.GetInvocationList(), h => ReferenceEquals(h.Target, destroyed));
     }
 
     [Fact]

@@ -16,6 +16,10 @@ public class ShopTests
     internal void ChooseAndBuy(string prefs)
     {
         var play = new Play(prefs);
+        var info = play.Scene.Root.GetComponentInChildren<NameAndUpgradesUI>();
+        info.enabled = false;
+        info.enabled = true;
+        Assert.Single(CarSpawner.OnCarSpawn.GetInvocationList(), h => ReferenceEquals(h.Target, info));
         Assert.Contains("click Prev: off", play.Run("frames 2", "click Prev"));
         var shown = play.Run("click Next", "frames 1", "show");
         Assert.Equal("Truck", play.Car.CarName);
@@ -75,10 +79,14 @@ public class ShopTests
         play.Run("frames 2");
         foreach (var (choice, coinsTaken, levelsGained) in new[] { ("UpgradeWithAd", false, 1), ("UpgradeWithPay", true, 1), ("CloseChoice", false, 0) })
         {
-            play.Scene.Game.ResetGame();
-            var shown = play.Run("frames 1", "show");
-            var free = new[] { "Engine", "Suspension" }.Single(t => shown.Contains(t + "Free: FREE"));
-            int Level() => free == "Engine" ? play.Car.EngineLevel : play.Car.SuspensionLevel;
+            var shown = "";
+            for (int resets = 0; resets < 20 && !shown.Contains("Free: FREE"); resets++)
+            {
+                play.Scene.Game.ResetGame();
+                shown = play.Run("frames 1", "show");
+            }
+            var free = new[] { "Engine", "Suspension", "Tire" }.Single(t => shown.Contains(t + "Free: FREE"));
+            int Level() => free == "Engine" ? play.Car.EngineLevel : free == "Suspension" ? play.Car.SuspensionLevel : play.Car.TiresLevel;
             int level = Level(), coins = play.Scene.Game.Coins;
             Assert.Contains("UpgradeWithPayPrice: " + (level * 20 + (level - 1) * (level - 1) * 4), play.Run($"click {free}Upgrade", "show"));
             var printed = play.Run($"click {choice}", "frames 1", "show");

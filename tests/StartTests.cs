@@ -8,7 +8,8 @@ public class StartTests
     public void StartLoadsProgressAndSpawnsTheSelectedVehicleWithItsMenu()
     {
         if (Isolated.Rerun(this)) return;
-        var prefs = Play.Prefs("COINS\t42", "DIST_TOTAL\t77", "Moped_engine\t3");
+        // A saved vehicle that is no longer in the list gives way to the first one.
+        var prefs = Play.Prefs("COINS\t42", "DIST_TOTAL\t77", "Moped_engine\t3", "SelectedVehicle\tGone");
         var play = new Play(prefs);
         var shown = play.Run("frames 2", "show");
 
