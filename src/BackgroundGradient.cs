@@ -22,7 +22,7 @@ public class BackgroundGradient : MonoBehaviour
     void Start()
     {
         m_meshFilter = gameObject.GetComponent<MeshFilter>();
-        UpdateMeshVerices();
+        UpdateMeshVertices();
     }
 
     public void Update()
@@ -55,7 +55,7 @@ public class BackgroundGradient : MonoBehaviour
 
     /** NOTE: WE uses this instead of UpdateMesh in app beause in UpdateMesh we recreate vertices and triangles variables when in this method we just update vertices*/
 
-    private void UpdateMeshVerices()
+    private void UpdateMeshVertices()
     {
         if (!Application.isPlaying || m_meshFilter?.sharedMesh == null)
             return;

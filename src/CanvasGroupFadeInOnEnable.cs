@@ -3,19 +3,19 @@ using UnityEngine;
 [RequireComponent(typeof(CanvasGroup))]
 public class CanvasGroupFadeInOnEnable : MonoBehaviour {
 
-    private CanvasGroup m_canvsGroup;
+    private CanvasGroup m_canvasGroup;
 
     public float speed = 1f;
 
     private void Awake()
     {
-        m_canvsGroup = GetComponent<CanvasGroup>();
-        m_canvsGroup.alpha = 0;
+        m_canvasGroup = GetComponent<CanvasGroup>();
+        m_canvasGroup.alpha = 0;
     }
 
     private void OnEnable()
     {
-        m_canvsGroup.alpha = 0;
+        m_canvasGroup.alpha = 0;
     }
 
     /// <summary>
@@ -24,9 +24,9 @@ public class CanvasGroupFadeInOnEnable : MonoBehaviour {
     /// </summary>
     private void Update()
     {
-        if (m_canvsGroup.alpha < 1)
+        if (m_canvasGroup.alpha < 1)
         {
-            m_canvsGroup.alpha = Mathf.Lerp(m_canvsGroup.alpha, 1, Time.deltaTime * speed);
+            m_canvasGroup.alpha = Mathf.Lerp(m_canvasGroup.alpha, 1, Time.deltaTime * speed);
         }
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 public class GameController : MonoBehaviourSingleton<GameController>
 {
-    public const string ConisPref = "COINS";
+    public const string CoinsPref = "COINS";
     public const string TotalCoinsPref = "COINS_TOTAL";
     public const string TotalDistancePref = "DIST_TOTAL";
     public const string BestDistancePref = "DIST_BEST";
@@ -172,7 +172,7 @@ public class GameController : MonoBehaviourSingleton<GameController>
     
     private void LoadGame()
     {
-        m_coins = ObscuredPrefs.GetInt(ConisPref, 0);
+        m_coins = ObscuredPrefs.GetInt(CoinsPref, 0);
         m_totalCoins = ObscuredPrefs.GetInt(TotalCoinsPref, 0);
         m_totalDistance = ObscuredPrefs.GetInt(TotalDistancePref, 0);
         m_bestDistance = ObscuredPrefs.GetInt(BestDistancePref, 0);
@@ -185,7 +185,7 @@ public class GameController : MonoBehaviourSingleton<GameController>
     public void SaveGame()
     {
         ObscuredPrefs.SetInt(BestScorePref, m_bestScore);
-        ObscuredPrefs.SetInt(ConisPref, m_coins);
+        ObscuredPrefs.SetInt(CoinsPref, m_coins);
         ObscuredPrefs.SetInt(TotalCoinsPref, m_totalCoins);
         ObscuredPrefs.SetInt(TotalDistancePref, m_totalDistance);
         ObscuredPrefs.SetInt(BestDistancePref, m_bestDistance);

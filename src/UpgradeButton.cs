@@ -33,7 +33,7 @@ public class UpgradeButton : MonoBehaviour
         GameController.OnCoinsAmountChanged += OnCoinsAmountChanged;
         GameController.OnGameReset += OnGameReset;
         CarSpawner.OnCarSpawn += OnCarSpawn;
-        Car.OnUnlock += CarUnclocked;
+        Car.OnUnlock += CarUnlocked;
 
         m_defaultPriceColor = Price.color;
         DisallowFree();
@@ -45,7 +45,7 @@ public class UpgradeButton : MonoBehaviour
         GameController.OnCoinsAmountChanged -= OnCoinsAmountChanged;
         GameController.OnGameReset -= OnGameReset;
         CarSpawner.OnCarSpawn -= OnCarSpawn;
-        Car.OnUnlock -= CarUnclocked;
+        Car.OnUnlock -= CarUnlocked;
     }
     
     private void OnGameReset()
@@ -83,7 +83,7 @@ public class UpgradeButton : MonoBehaviour
         UpgradePriceContainer.gameObject.SetActive(true);
     }
 
-    private void CarUnclocked(Car arg0)
+    private void CarUnlocked(Car arg0)
     {
         if (CarSpawner.Instance.CurrentCar != null && CarSpawner.Instance.CurrentCar.Unlocked)
         {

@@ -9,7 +9,7 @@ public class WeatherController : MonoBehaviour
     
     public Transform Sun;
     public Transform Moon;
-    //ime of day from 0 to 24
+    //Time of day from 0 to 24
     [Range(0.0f, 24.0f)]
     public float DayTime;
     

@@ -94,8 +94,8 @@ public class Wheel : MonoBehaviour
     {
         if (Ground)
         {
-            float circleLenght = m_collider.radius * 2 * Mathf.PI;
-            float ground = m_rigidbody2D.angularVelocity / 360 * circleLenght;
+            float circleLength = m_collider.radius * 2 * Mathf.PI;
+            float ground = m_rigidbody2D.angularVelocity / 360 * circleLength;
             float air = Vector2.Dot(m_car.transform.right, m_rigidbody2D.velocity);
             // Ratio of the car's speed along its right axis to the wheel's rim speed. The minus
             // pairs clockwise (negative) spin with rightward motion. Example: radius 0.5 at

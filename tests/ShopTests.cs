@@ -58,7 +58,7 @@ public class ShopTests
         Assert.Contains("TirePrice: MAX\n", shown);
         Assert.Contains("click TireUpgrade: off", play.Run("click TireUpgrade"));
         Assert.Equal(2, PlayerPrefs.GetInt("Moped_engine"));
-        Assert.Equal(60, PlayerPrefs.GetInt(GameController.ConisPref));
+        Assert.Equal(60, PlayerPrefs.GetInt(GameController.CoinsPref));
 
         var joint = play.Car.Rigidbody.GetComponents<WheelJoint2D>()[0];
         Assert.Equal(Mathf.Lerp(50, 200, 1 / 19f), joint.motor.maxMotorTorque, 3);
