@@ -30,7 +30,7 @@ public class CinemachineController : MonoBehaviour
         };
     }
 
-    private void OnBeginDraw(Road arg0)
+    private void OnBeginDraw(Road road)
     {
     }
 

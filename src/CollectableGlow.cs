@@ -8,11 +8,11 @@ public class CollectableGlow : MonoBehaviour
 
     public static CollectableGlow Create(Color c, float scale)
     {
-        CollectableGlow go = GameObject.Instantiate(MonoBehaviourSingleton<GameController>.Instance.Settings.CollectableGlowPrefab);
-        go.gameObject.SetActive(true);
-        go.SetColor(c);
-        go.SetScale(scale);
-        return go;
+        CollectableGlow glow = GameObject.Instantiate(MonoBehaviourSingleton<GameController>.Instance.Settings.CollectableGlowPrefab);
+        glow.gameObject.SetActive(true);
+        glow.SetColor(c);
+        glow.SetScale(scale);
+        return glow;
     }
 
 	private void Awake()

@@ -42,9 +42,9 @@ public class FitScreen : MonoBehaviour
 		}
 
 		// Fill empty background space with renderers that left the screen on the other side
-		var camoffset = Camera.main.transform.position;
+		var camPosition = Camera.main.transform.position;
 		Camera.main.CalculateFrustumCorners(new Rect(0, 0, 1, 1), Renderer.transform.position.z - Camera.main.transform.position.z, Camera.MonoOrStereoscopicEye.Mono, m_frustumCorners);
-		if(camoffset.x > camPrevPosition.x || xMoveVelocity < 0)
+		if(camPosition.x > camPrevPosition.x || xMoveVelocity < 0)
 		{
 			var firstRenderer = m_renderers[0];
 			while(firstRenderer.bounds.max.x < m_frustumCorners[0].x + Camera.main.transform.position.x) {
@@ -55,7 +55,7 @@ public class FitScreen : MonoBehaviour
 				firstRenderer = m_renderers[0];
 			}
 		}
-		else if(camoffset.x < camPrevPosition.x || xMoveVelocity > 0)
+		else if(camPosition.x < camPrevPosition.x || xMoveVelocity > 0)
 		{
 			var lastRenderer = m_renderers[m_renderers.Count - 1];
 			while(lastRenderer.bounds.min.x > m_frustumCorners[3].x + Camera.main.transform.position.x) {
@@ -67,7 +67,7 @@ public class FitScreen : MonoBehaviour
 			}
 		}
 		
-		camPrevPosition = camoffset;
+		camPrevPosition = camPosition;
 	}
 
 	/// <summary>

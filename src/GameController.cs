@@ -129,7 +129,7 @@ public class GameController : MonoBehaviourSingleton<GameController>
         AdController.Init();
     }
 
-    private void OnBeginDraw(Road arg0)
+    private void OnBeginDraw(Road road)
     {
         if(!m_gameStarted)
         {

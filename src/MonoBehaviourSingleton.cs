@@ -30,26 +30,26 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour
 				if (mInstance == null)
 				{
 					// Get all instances
-					var oInstances = FindObjectsOfType(typeof(T)) as T[];
+					var instances = FindObjectsOfType(typeof(T)) as T[];
 
-					if (oInstances == null || oInstances.Length == 0)
+					if (instances == null || instances.Length == 0)
 					{
-						var lInstance = new GameObject("(Singleton) " + typeof(T));
-						mInstance = lInstance.AddComponent<T>();
+						var singletonObject = new GameObject("(Singleton) " + typeof(T));
+						mInstance = singletonObject.AddComponent<T>();
 					}
 					else
 					{
-						if (oInstances.Length > 1)
+						if (instances.Length > 1)
 						{
 							Debug.LogWarning("[Singleton]: There is more than one instance of `" + typeof(T) + "` in your scene. Destroying all, keeping only one...");
 
-							for (int i=1,  c = oInstances.Length; i < c; i++)
+							for (int i=1,  c = instances.Length; i < c; i++)
 							{
-								Destroy(oInstances[i]);
+								Destroy(instances[i]);
 							}
 						}
 
-						mInstance = oInstances[0];
+						mInstance = instances[0];
 					}
 				}
 

@@ -50,9 +50,9 @@ public class NameAndUpgradesUI : MonoBehaviour
         CarSpawner.OnCarSpawn += OnCarSpawn;
     }
 
-    private void OnCarSpawn(Car arg0)
+    private void OnCarSpawn(Car car)
     {
-        SetCar(arg0);
+        SetCar(car);
     }
 
     private void OnDisable()

@@ -10,9 +10,9 @@ public class SFXVolumeSlider : MonoBehaviour
     {
         m_slider = GetComponent<Slider>();
 
-        float MusicVolume = PlayerPrefs.GetFloat("SFXVolume", 1);
+        float sfxVolume = PlayerPrefs.GetFloat("SFXVolume", 1);
 
-        m_slider.value = MusicVolume;
+        m_slider.value = sfxVolume;
         m_slider.onValueChanged.AddListener (SetValue);
     }
 

@@ -33,25 +33,25 @@ public class ScreenshotToShare : MonoBehaviourSingleton<ScreenshotToShare>
     
     public Texture2D CaptureScreen()
     {
-        RenderTexture renText = new RenderTexture(Screen.width, Screen.height, 24);
+        RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
         
-        Texture2D text = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         foreach (Camera c in Camera.allCameras)
         {
-            c.targetTexture = renText;
+            c.targetTexture = renderTexture;
             c.Render();
             c.targetTexture = null;
         }
-        RenderTexture.active = renText;
+        RenderTexture.active = renderTexture;
         
-        text.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-        text.Apply();
+        texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        texture.Apply();
         
         Camera.main.targetTexture = null;
         RenderTexture.active = null;
-        Destroy(renText);
+        Destroy(renderTexture);
 
-        return text;
+        return texture;
     }
 
     public void ShareCurrentScreenshot(string text = "")

@@ -14,11 +14,11 @@ public class Stickman : MonoBehaviour
     public void Start()
     {
         this.GetComponentsInChildren<StickmanPart>(m_allParts);
-        StickmanPart stpont = this.GetComponent<StickmanPart>();
+        StickmanPart ownPart = this.GetComponent<StickmanPart>();
 
-        if (stpont != null)
+        if (ownPart != null)
         {
-            m_allParts.Add(stpont);
+            m_allParts.Add(ownPart);
         }
 
         // One random colour covers the whole body. StickmanColors must not be empty, or the index

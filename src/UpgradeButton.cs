@@ -83,7 +83,7 @@ public class UpgradeButton : MonoBehaviour
         UpgradePriceContainer.gameObject.SetActive(true);
     }
 
-    private void CarUnlocked(Car arg0)
+    private void CarUnlocked(Car car)
     {
         if (CarSpawner.Instance.CurrentCar != null && CarSpawner.Instance.CurrentCar.Unlocked)
         {

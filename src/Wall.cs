@@ -50,14 +50,14 @@ public class Wall : MonoBehaviour
     {
         var minVect = new Vector2(path.Min(v => v.x), path.Min(v => v.y));
         var maxVect = new Vector2(path.Max(v => v.x), path.Max(v => v.y));
-        var item = maxVect - minVect;
+        var size = maxVect - minVect;
 
-        var PosRot = new Vector2(1f / item.x, 1f / item.y);
+        var inverseSize = new Vector2(1f / size.x, 1f / size.y);
         var uVs = new Vector2[path.Length];
         for (int i = 0; i < uVs.Length; i++)
         {
-            uVs[i].x = ((UVScaleX) ? path[i].x * PosRot.x : path[i].x);
-            uVs[i].y = ((UVScaleY) ? path[i].y * PosRot.y : path[i].y);
+            uVs[i].x = ((UVScaleX) ? path[i].x * inverseSize.x : path[i].x);
+            uVs[i].y = ((UVScaleY) ? path[i].y * inverseSize.y : path[i].y);
         }
 
         return uVs;
