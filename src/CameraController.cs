@@ -18,9 +18,9 @@ public class CameraController : MonoBehaviour
 
     public void Start()
     {
-        CarSpawner.OnCarSpawn = ((CarSpawner.OnCarSpawn) + OnCarSpawn);
-        CarSpawner.OnCarDestroy = ((CarSpawner.OnCarDestroy) + OnCarDestroy);
-        GameController.OnGameReset = ((GameController.OnGameReset) + OnGameReset);
+        CarSpawner.OnCarSpawn += OnCarSpawn;
+        CarSpawner.OnCarDestroy += OnCarDestroy;
+        GameController.OnGameReset += OnGameReset;
         // Each game reset returns the camera to this position and drops the target.
         m_startPosition = this.transform.position;
     }
@@ -46,9 +46,6 @@ public class CameraController : MonoBehaviour
         // Runs in FixedUpdate so it moves in step with the car's rigidbody.
         if (m_currentTarget != null)
         {
-            Vector3 playerPosition = Camera.main.WorldToScreenPoint(m_currentTarget.position);
-            Rect    r              = Camera.main.pixelRect;
-
             Vector3 finalPos;
             // X eases toward the target plus Offset.x by FollowXSpeed × dt of the gap; 1 × 0.02
             // gives 2% per step. Y snaps to the target exactly, and z is kept.

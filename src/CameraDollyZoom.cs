@@ -24,14 +24,14 @@ public class CameraDollyZoom : MonoBehaviour
 
    private void OnEnable()
    {
-       CarSpawner.OnCarSpawn = ((CarSpawner.OnCarSpawn) + OnCarSpawn);
-       CarSpawner.OnCarDestroy = ((CarSpawner.OnCarDestroy) + OnCarDestroy);
+       CarSpawner.OnCarSpawn += OnCarSpawn;
+       CarSpawner.OnCarDestroy += OnCarDestroy;
    }
    
    private void OnDisable()
    {
-       CarSpawner.OnCarSpawn = ((CarSpawner.OnCarSpawn) - OnCarSpawn);
-       CarSpawner.OnCarDestroy = ((CarSpawner.OnCarDestroy) - OnCarDestroy);
+       CarSpawner.OnCarSpawn -= OnCarSpawn;
+       CarSpawner.OnCarDestroy -= OnCarDestroy;
    }
 
    private void OnCarDestroy()

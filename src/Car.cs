@@ -319,7 +319,7 @@ public class Car : MonoBehaviour
     {
         if (Engine == true)
         {
-            FuelAmount -= Mathf.Lerp(MinLevelFuelConsumption, MaxLevelFuelConsumption, ((int)m_engineLevel - 1) / 19f) * Time.fixedDeltaTime;
+            FuelAmount -= Mathf.Lerp(MinLevelFuelConsumption, MaxLevelFuelConsumption, (m_engineLevel - 1) / 19f) * Time.fixedDeltaTime;
         }
 
         if (FuelAmount <= 0f)
@@ -389,23 +389,23 @@ public class Car : MonoBehaviour
         foreach (WheelJoint2D wheelJoint in m_wheelJointsWithMotor)
         {
             var motor = wheelJoint.motor;
-            motor.maxMotorTorque = Mathf.Lerp(MinLevelMotorForce, MaxLevelMotorForce, ((int)m_engineLevel - 1) / 19f);
-            motor.motorSpeed = Mathf.Lerp(MinLevelMotorSpeed, MaxLevelMotorSpeed, ((int)m_engineLevel - 1) / 19f);
+            motor.maxMotorTorque = Mathf.Lerp(MinLevelMotorForce, MaxLevelMotorForce, (m_engineLevel - 1) / 19f);
+            motor.motorSpeed = Mathf.Lerp(MinLevelMotorSpeed, MaxLevelMotorSpeed, (m_engineLevel - 1) / 19f);
             wheelJoint.motor = motor;
             wheelJoint.useMotor = Engine;
         }
 
         foreach (WheelJoint2D wheelJoint in m_allWheelJoints)
         {
-            wheelJoint.anchor = new Vector2(wheelJoint.anchor.x, Mathf.Lerp(MinLevelSuspensionHeight, MaxLevelSuspensionHeight, ((int)m_suspensionLevel - 1) / 19f));
+            wheelJoint.anchor = new Vector2(wheelJoint.anchor.x, Mathf.Lerp(MinLevelSuspensionHeight, MaxLevelSuspensionHeight, (m_suspensionLevel - 1) / 19f));
             var suspension = wheelJoint.suspension;
-            suspension.dampingRatio = Mathf.Lerp(MinLevelDamping, MaxLevelDamping, ((int)m_suspensionLevel - 1) / 19f);
+            suspension.dampingRatio = Mathf.Lerp(MinLevelDamping, MaxLevelDamping, (m_suspensionLevel - 1) / 19f);
             wheelJoint.suspension = suspension;
         }
 
         foreach (var wheel in m_wheels)
         {
-            wheel.Rigidbody.sharedMaterial.friction = Mathf.Lerp(MinLevelTiresFriction, MaxLevelTiresFriction, ((int)m_tiresLevel - 1) / 19f);
+            wheel.Rigidbody.sharedMaterial.friction = Mathf.Lerp(MinLevelTiresFriction, MaxLevelTiresFriction, (m_tiresLevel - 1) / 19f);
         }
     }
 

@@ -109,8 +109,7 @@ public class EndGameUI : MonoBehaviour
         if (MonoBehaviourSingleton<ScreenshotToShare>.Instance.IsScreenshotExist())
         {
             ScreenshotContainer.gameObject.SetActive(true);
-            Texture2D tex = MonoBehaviourSingleton<ScreenshotToShare>.Instance.Screenshot;
-            Screenshot.texture = tex;
+            Screenshot.texture = MonoBehaviourSingleton<ScreenshotToShare>.Instance.Screenshot;
             // Keeps the container width and sets its height from the camera aspect so the image is
             // not stretched. A width of 600 at aspect 0.5 gives a height of 1200.
             float height = ScreenshotContainer.sizeDelta.x / Camera.main.aspect;

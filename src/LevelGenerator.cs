@@ -102,12 +102,10 @@ public class LevelGenerator : MonoBehaviour
         float posY = pattern.transform.position.y;
         if (pattern.RandomYPosition)
         {
-            var bgSpawnerSettings = GameController.Instance.Settings;
-
-            var height = bgSpawnerSettings.WorldHeight - pattern.Bounds.extents.y * 2;
+            var height = GameController.Instance.Settings.WorldHeight - pattern.Bounds.extents.y * 2;
             if (height > 0)
             {
-                posY = (transform.TransformPoint(levelPatternPrefab.transform.localPosition).y - Random.Range(height / -2, height / 2));
+                posY = transform.TransformPoint(levelPatternPrefab.transform.localPosition).y - Random.Range(height / -2, height / 2);
             }
         }
         
@@ -118,8 +116,6 @@ public class LevelGenerator : MonoBehaviour
 
     public LevelPattern GetNextLevelPatternPrefab()
     {
-        LevelPattern prefab = null;
-
         List<LevelPattern> levelPatterns = null;
 
         if (m_currentLevelPatterns.Count > 0 && m_currentLevelPatterns.Last().GroupName != string.Empty && (m_currentLevelPatterns.Last().Role == LevelPattern.GroupRole.Start || m_currentLevelPatterns.Last().Role == LevelPattern.GroupRole.Middle))
@@ -133,9 +129,7 @@ public class LevelGenerator : MonoBehaviour
                         (p.GroupName != string.Empty && p.Role == LevelPattern.GroupRole.Start && (m_currentLevelPatterns.Count == 0 || m_currentLevelPatterns.Last().gameObject.name != p.name))).ToList();
         }
 
-        prefab = levelPatterns.ElementAt(Random.Range(0, levelPatterns.Count));
-
-        return prefab;
+        return levelPatterns.ElementAt(Random.Range(0, levelPatterns.Count));
     }
 
 }

@@ -49,10 +49,9 @@ public class LineEditor : MonoBehaviour
     {
         drawLineType = GetLineType();
 
-        Vector2 mousePosition = new Vector2();
         Vector3 pos = Input.mousePosition;
         pos.z = -Camera.main.transform.position.z;
-        mousePosition = Camera.main.ScreenToWorldPoint(pos);
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(pos);
 
         //Instantiate ParticleSystems
         if (!currentParticles || !currentParticles.isPlaying)
@@ -72,15 +71,12 @@ public class LineEditor : MonoBehaviour
 
     private GameObject GetLineCollider()
     {
-        GameObject go = null;
-        go = Instantiate(colliderPrefab[(int)drawLineType]) as GameObject;
-
-        return go;
+        return Instantiate(colliderPrefab[(int)drawLineType]);
     }
 
     private ParticleSystem GetParticleSystem()
     {
-        return Instantiate(particlesPrefab[(int)drawLineType]) as ParticleSystem;
+        return Instantiate(particlesPrefab[(int)drawLineType]);
     }
 
 

@@ -70,7 +70,7 @@ public class NameAndUpgradesUI : MonoBehaviour
     {
         if (!m_car.Unlocked && m_car != null)
         {
-            GameController.Instance.Coins -= (int)m_car.Price;
+            GameController.Instance.Coins -= m_car.Price;
             m_car.Unlock();
 
             GameAnalytics.NewDesignEvent ("VehicleUnlocked:Bought:" + m_car.CarName);
@@ -98,8 +98,8 @@ public class NameAndUpgradesUI : MonoBehaviour
             BuyVehicleTransform.gameObject.SetActive(true);
             LockIcon.gameObject.SetActive(true);
 
-            BuyPrice.color = GameController.Instance.Coins >= (int)m_car.Price ? m_defaultPriceColor : NotEnoughMoneyColor;
-            BuyButton.interactable = GameController.Instance.Coins >= (int)m_car.Price;
+            BuyPrice.color = GameController.Instance.Coins >= m_car.Price ? m_defaultPriceColor : NotEnoughMoneyColor;
+            BuyButton.interactable = GameController.Instance.Coins >= m_car.Price;
         }
     }
 }

@@ -113,7 +113,7 @@ public class Road : MonoBehaviour
 
                 for (int segmentCounter = 1; segmentCounter < maxCounter; segmentCounter++)
                 {
-                    var ratio = ((float)segmentCounter / (float)maxCounter) + pointCounter;
+                    var ratio = ((float)segmentCounter / maxCounter) + pointCounter;
 
                     Vector3 output = new Vector3(curveX.Evaluate(ratio), curveY.Evaluate(ratio));
 

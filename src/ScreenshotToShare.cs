@@ -65,7 +65,6 @@ public class ScreenshotToShare : MonoBehaviourSingleton<ScreenshotToShare>
 
     public bool IsScreenshotExist()
     {
-        bool returnValue = Screenshot != null;
-        return returnValue;
+        return Screenshot != null;
     }
 }
