@@ -78,8 +78,8 @@ public class AdController
       Debug.Log("Start load interstitial video ad");
       m_interstitial = new InterstitialAd(adUnitId);
 
-      m_interstitial.OnAdClosed += InterstitialOnOnAdClosed;
-      m_interstitial.OnAdFailedToLoad += InterstitialOnOnAdFailedToLoad;
+      m_interstitial.OnAdClosed += InterstitialOnAdClosed;
+      m_interstitial.OnAdFailedToLoad += InterstitialOnAdFailedToLoad;
       m_interstitial.OnAdLeavingApplication += InterstitialOnAdLeavingApplication;
 
       AdRequest request = new AdRequest.Builder().Build();
@@ -97,7 +97,7 @@ public class AdController
     }
     
 
-    private static void InterstitialOnOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs adFailedToLoadEventArgs)
+    private static void InterstitialOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs adFailedToLoadEventArgs)
     {
         Debug.LogWarning("Failed to load interstitial video " + adFailedToLoadEventArgs.Message);
         GameAnalytics.NewDesignEvent("AD:Interstitial:FailedToLoad");
@@ -112,7 +112,7 @@ public class AdController
         LoadInterstitial();
     }
 
-    private static void InterstitialOnOnAdClosed(object sender, EventArgs eventArgs)
+    private static void InterstitialOnAdClosed(object sender, EventArgs eventArgs)
     {
         GameAnalytics.NewDesignEvent("AD:Interstitial:Closed");
         // A closed ad is used up, so the next one loads immediately.
@@ -141,12 +141,12 @@ public class AdController
         RewardVideo = RewardBasedVideoAd.Instance;
         m_rewardVideoAdRequest = new AdRequest.Builder().Build();
 
-        RewardVideo.OnAdFailedToLoad += RewardVideoOnOnAdFailedToLoad;
-        RewardVideo.OnAdClosed += RewardVideoOnOnAdClosed;
-        RewardVideo.OnAdRewarded += RewardVideoOnOnAdRewarded;
+        RewardVideo.OnAdFailedToLoad += RewardVideoOnAdFailedToLoad;
+        RewardVideo.OnAdClosed += RewardVideoOnAdClosed;
+        RewardVideo.OnAdRewarded += RewardVideoOnAdRewarded;
     }
 
-    private static void RewardVideoOnOnAdRewarded(object sender, Reward reward)
+    private static void RewardVideoOnAdRewarded(object sender, Reward reward)
     {
         // Cleared after use, so a later reward cannot run an earlier caller's action.
         if (OnReward != null)
@@ -156,7 +156,7 @@ public class AdController
         LoadRewardVideo();
     }
 
-    private static void RewardVideoOnOnAdClosed(object sender, EventArgs eventArgs)
+    private static void RewardVideoOnAdClosed(object sender, EventArgs eventArgs)
     {
         // Closing also clears the callback, so it runs only if the rewarded event arrives before
         // the close.
@@ -164,7 +164,7 @@ public class AdController
         LoadRewardVideo();
     }
 
-    private static void RewardVideoOnOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs adFailedToLoadEventArgs)
+    private static void RewardVideoOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs adFailedToLoadEventArgs)
     {
         Debug.LogWarning("Failed to load reward video " + adFailedToLoadEventArgs.Message);
         m_rewardLoadFailCount++;
